@@ -23,9 +23,9 @@ namespace SimpsonsParser
                 foreach (var inp in inpFiles)
                 {
                     result.Clear();
-                    // Removes the Windows-style folder prefix that GetFiles returns for the "."
-                    // root, leaving the bare file name.
-                    filename = inp.Replace(".\\inp\\" + item + "\\", "");
+                    // Removes the folder prefix that GetFiles returns for the "." root, leaving
+                    // the bare file name.
+                    filename = Path.GetFileName(inp);
 
                     var lines = File.ReadAllLines(inp);
                     foreach (var line in lines)
