@@ -31,9 +31,9 @@ namespace SimpsonsParser
                     foreach (var line in lines)
                     {
                         lineIdx++;
-                        // Each input line must hold at least five pipe-separated fields, in the
-                        // order act, eng, kor, ind, spa.
-                        string[] splits = line.Split(new[] { '|' });
+                        // Each input line holds five pipe-separated fields, in the order act, eng,
+                        // kor, ind, spa. Four more pipes read a missing field as empty.
+                        string[] splits = (line + "||||").Split(new[] { '|' });
 
                         // The first column wraps at 30 characters and the other four at 17. Each
                         // result holds its wrapped rows joined by '|'.
@@ -92,7 +92,7 @@ namespace SimpsonsParser
         /// <summary>
         /// Wraps greedily on single spaces. The width test counts the trailing space already added.
         /// For example, with maxLen 5, "ab " is 3 long, so "cd" still fits and "ab cd" stays on one
-        /// row.
+        /// row. A word longer than maxLen stands alone on its row.
         /// </summary>
         static string ParseText(string input, int maxLen)
         {
@@ -101,7 +101,7 @@ namespace SimpsonsParser
             List<string> resultList = new List<string>();
             foreach (var item in splits)
             {
-                if (convertedInput.Length + item.Length <= maxLen)
+                if (convertedInput.Length == 0 || convertedInput.Length + item.Length <= maxLen)
                 {
                     convertedInput += item + " ";
                 }

@@ -70,7 +70,7 @@ namespace SimpsonsParser.Tests
                 "aaaaaaaaaaaaaa|bbbbbbbbbbbbbbbb;aaaaaaaa|bbbbbbbbb;a;a;a",
                 "a;aaaaaaaaa|bbbbbbbbb|ccccccccc;a;a;a",
                 "\\\\a;a;aaaaaaaaa|bbbbbbbbb|ccccccccc|ddddddddd;a;a",
-                "//a;a;a;|aaaaaaaaaaaaaaaaaa;a",
+                "//a;a;a;aaaaaaaaaaaaaaaaaa;a",
             }, File.ReadAllLines(Path.Combine(run.Folder, "out/page02/rules.csv")));
         }
     }
