@@ -16,9 +16,7 @@ namespace SimpsonsParser
 
             foreach (var item in subs)
             {
-                var lineIdx = 0;
                 var inpFiles = Directory.GetFiles(".", "inp/" + item + "/*.txt");
-                var total = inpFiles.Length;
                 string filename = string.Empty;
                 foreach (var inp in inpFiles)
                 {
@@ -30,7 +28,6 @@ namespace SimpsonsParser
                     var lines = File.ReadAllLines(inp);
                     foreach (var line in lines)
                     {
-                        lineIdx++;
                         // Each input line holds five pipe-separated fields, in the order act, eng,
                         // kor, ind, spa. Four more pipes read a missing field as empty.
                         string[] splits = (line + "||||").Split(new[] { '|' });
