@@ -17,13 +17,12 @@ namespace SimpsonsParser
             foreach (var item in subs)
             {
                 var inpFiles = Directory.GetFiles(".", "inp/" + item + "/*.txt");
-                string filename = string.Empty;
                 foreach (var inp in inpFiles)
                 {
                     result.Clear();
                     // Removes the folder prefix that GetFiles returns for the "." root, leaving
                     // the bare file name.
-                    filename = Path.GetFileName(inp);
+                    var filename = Path.GetFileName(inp);
 
                     var lines = File.ReadAllLines(inp);
                     foreach (var line in lines)
